@@ -1,0 +1,8 @@
+namespace BK.Project.Linq2CSV
+{
+    public enum ErrorCode
+    {
+        ExcepReadingDictionary,
+        ExcepQueryingMap
+    }
+}
