@@ -29,27 +29,27 @@ namespace SampleForLinq2CSV
 
             try
             {
-                IProfitAnalysisFeature prfitAnalysis = new ProfitAnalysisFeature();
+                IProfitAnalysisFeature profitAnalysis = new ProfitAnalysisFeature();
                 IOutput output = new ConsoleOutput();
 
                 // The file must be loaded before any report is requested, since every Get method
                 // works on the records read here.
-                prfitAnalysis.ProcessFile("TestData.csv");
+                profitAnalysis.ProcessFile("TestData.csv");
 
                 Console.WriteLine("### Total Net Profit (Tax deducted) by Region in USD ###");
-                var netProfitReport = prfitAnalysis.GetNetProfitByRegionUSD();
+                var netProfitReport = profitAnalysis.GetNetProfitByRegionUSD();
                 output.DumpOutput(netProfitReport);
          
                 Console.WriteLine("### Gross Profit Total by Country in USD ###");
-                var grossProfitReport = prfitAnalysis.GetGrossProfitByCountryUSD();
+                var grossProfitReport = profitAnalysis.GetGrossProfitByCountryUSD();
                 output.DumpOutput(grossProfitReport);
 
                 Console.WriteLine("### Most profitable Region before Tax in USD ###");
-                var profitBeforeTaxReport = prfitAnalysis.GetMostProfitableRegionBeforeTaxUSD();
+                var profitBeforeTaxReport = profitAnalysis.GetMostProfitableRegionBeforeTaxUSD();
                 output.DumpOutput(profitBeforeTaxReport);
 
                 Console.WriteLine("### Most profitable Region after Tax in USD ###");
-                var profitAfterTaxReport = prfitAnalysis.GetMostProfitableRegionAfterTaxUSD();
+                var profitAfterTaxReport = profitAnalysis.GetMostProfitableRegionAfterTaxUSD();
                 output.DumpOutput(profitAfterTaxReport);
             }
             catch (Linq2CSVException ex)
