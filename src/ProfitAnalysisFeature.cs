@@ -13,7 +13,7 @@ namespace SampleForLinq2CSV
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private string exchangeRateFile;
         private ILinq2CSVInput Linq2CSVInput;
-        private BK.Project.Linq2CSV.Interface.ILinq2CSVDictionaryInput<string, decimal> Linq2CSVDictionaryInput;
+        private ILinq2CSVDictionaryInput<string, decimal> Linq2CSVDictionaryInput;
         private DynamicData[] dataToOperate;
         private const string EXCHANGE_RATE_FILE = "ExchangeRate.csv";
         private const string CONV_FACTOR = "conversion_factor";
