@@ -71,7 +71,7 @@ namespace SampleForLinq2CSV
                 Select(profitByRegion => new
                 {
                     Region = profitByRegion.Key,
-                    NetProfitUSD = profitByRegion.SumOfDecimals(dataItem =>
+                    NetProfitUSD = profitByRegion.Sum(dataItem =>
                     {
                         decimal netProfit = 0.0m;
                         decimal taxAmount = 0.0m;
@@ -107,7 +107,7 @@ namespace SampleForLinq2CSV
                 Select(profitByCountry => new
                 {
                     Country = profitByCountry.Key,
-                    GrossProfitUSD = profitByCountry.SumOfDecimals(item => (decimal)(((dynamic)item).gross_profit * ((dynamic)item).conversion_factor))
+                    GrossProfitUSD = profitByCountry.Sum(item => (decimal)(((dynamic)item).gross_profit * ((dynamic)item).conversion_factor))
                 });
             }
             catch(Exception e)
@@ -128,7 +128,7 @@ namespace SampleForLinq2CSV
                     Select(profitByRegion => new
                     {
                         Region = profitByRegion.Key,
-                        MaxGrossProfit = profitByRegion.SumOfDecimals(item => (decimal)(((dynamic)item).gross_profit * ((dynamic)item).conversion_factor))
+                        MaxGrossProfit = profitByRegion.Sum(item => (decimal)(((dynamic)item).gross_profit * ((dynamic)item).conversion_factor))
                     });
                 // Max enumerates the groups immediately, so its errors are wrapped here. On zero
                 // data rows it throws, and that is reported as a query error. Where below is
